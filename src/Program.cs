@@ -7,7 +7,27 @@ namespace ExceptionHandlerSample
     {
         static void Main(string[] args)
         {
-            
+            Action[] samples = { RethrowWrapper, FilterNoException, FilterNotHit, FilterHit2, FilterHit, ManyHandlers };
+            foreach (Action sample in samples)
+                Run(sample);
+            foreach (string q in args)
+                Run(() => T(q));
+        }
+
+        /// <summary>
+        /// Runs one sample on its own line; an exception that leaves it is written after its output.
+        /// </summary>
+        static void Run(Action sample)
+        {
+            try
+            {
+                sample();
+            }
+            catch (Exception ex)
+            {
+                Console.Write(" -> " + ex.GetType().Name + ": " + ex.Message);
+            }
+            Console.WriteLine();
         }
 
 
