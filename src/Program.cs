@@ -10,8 +10,8 @@ namespace ExceptionHandlerSample
             Action[] samples = { RethrowWrapper, FilterNoException, FilterNotHit, FilterHit2, FilterHit, ManyHandlers };
             foreach (Action sample in samples)
                 Run(sample);
-            foreach (string q in args)
-                Run(() => T(q));
+            foreach (string arg in args)
+                Run(() => ThrowThroughFinally(arg));
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace ExceptionHandlerSample
         /// <summary>
         /// The finally writes before the exception reaches the caller.
         /// </summary>
-        public static void T(string q)
+        public static void ThrowThroughFinally(string label)
         {
             try
             {
@@ -172,7 +172,7 @@ namespace ExceptionHandlerSample
             }
             finally
             {
-                Console.Write("Finally " + q);
+                Console.Write("Finally " + label);
             }
         }
 

@@ -60,9 +60,9 @@ namespace ExceptionHandlerSample.Tests
         }
 
         [Fact]
-        public void TWritesFinallyWithItsArgumentThenTheExceptionEscapes()
+        public void ThrowThroughFinallyWritesFinallyWithItsArgumentThenTheExceptionEscapes()
         {
-            var (output, thrown) = Run(() => Program.T("Q"));
+            var (output, thrown) = Run(() => Program.ThrowThroughFinally("Q"));
 
             Assert.Equal("Finally Q", output);
             Assert.Equal(typeof(Exception), thrown.GetType());
